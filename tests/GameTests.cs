@@ -137,11 +137,14 @@ public class GameTests : IDisposable
     public void LevelPreviewShowsTheExitThenHandsBackControl()
     {
         Load(3);
+        Input.Axes["Horizontal"] = 1;
         Assert.Equal(3, PlayerPrefs.GetInt("SavedLevel"));
         Assert.False(PlayerController.PlayersCanMove || TimerScript.StartTime || EnemyBehaviour.EnemyCanMove);
         Run(2.1f);
         Assert.Equal(6, Get<Camera>("Main camera").transform.position.x, 1);
         Assert.Equal(6, Get<Camera>("Main camera").orthographicSize, 0);
+        Assert.Equal(0, Named("Player").transform.position.x);
+        Input.Axes.Clear();
         var (blinks, lit) = (0, false);
         for (var frames = 0; frames < 8 * 60; frames++)
         {
@@ -163,13 +166,13 @@ public class GameTests : IDisposable
         Play(2);
         Input.Axes["Horizontal"] = 1;
         Input.Buttons.Add("Light");
-        Input.mousePosition = new Vector3(Screen.width, Screen.height / 2f, 0);
+        Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height, 0);
         Run(1);
         Assert.Equal(3, Named("Player").transform.position.x, 1);
         Assert.Equal("PlayerWalk", Get<Animator>("Player").State);
         Assert.True(Named("Phone light").activeSelf);
         Assert.Equal(1, Count("Sound: Flashlight click"));
-        Assert.Equal(0, Named("Player").transform.rotation.z, 2);
+        Assert.Equal(0.71, Named("Player").transform.rotation.z, 2);
         Input.Axes["Horizontal"] = 0;
         Input.Buttons.Clear();
         Run(0.1f);
@@ -227,8 +230,10 @@ public class GameTests : IDisposable
         Play(2);
         Input.Press(KeyCode.Escape);
         Input.Axes["Horizontal"] = 1;
+        Input.Buttons.Add("Light");
         Run(1);
         Assert.Equal((0f, true, 0f), (Time.timeScale, Named("Pause panel").activeSelf, Named("Player").transform.position.x));
+        Assert.False(Named("Phone light").activeSelf);
         Assert.True(Scenes.Use("Resume"));
         Run(1);
         Assert.Equal((1f, false), (Time.timeScale, Named("Pause panel").activeSelf));
@@ -246,7 +251,7 @@ public class GameTests : IDisposable
             Run(0.1f);
         }
         Run(1);
-        Assert.Equal((4, 1), (Scene, Count("Scene 4 ThirdLevel")));
+        Assert.Equal((4, 1, 1), (Scene, Count("Log: 4"), Count("Scene 4 ThirdLevel")));
     }
 
     [Fact]
