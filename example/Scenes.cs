@@ -62,7 +62,7 @@ public static class Scenes
 
     static MenuScript MenuWithLoadButton(GameObject panel)
     {
-        var menu = Obj("Menu").AddComponent<MenuScript>();
+        var menu = Obj("Menu script").AddComponent<MenuScript>();
         Button("Load game", panel, menu.LoadGame);
         return Set(menu, ("LoadGameButton", Controls[^1].Shows));
     }
