@@ -191,7 +191,7 @@ public static class Scenes
     {
         var scene = SceneManager.GetActiveScene();
         Console.WriteLine($"Scene {scene.buildIndex} {scene.name}, time scale {Time.timeScale}");
-        foreach (var o in Engine.Objects.Where(o => o.activeInHierarchy))
+        foreach (var o in Engine.Active())
         {
             var p = o.transform.position;
             var turn = 2 * Mathf.Atan2(o.transform.rotation.z, o.transform.rotation.w) * Mathf.Rad2Deg;

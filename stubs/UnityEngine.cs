@@ -105,6 +105,9 @@ namespace UnityEngine
 
         public static IReadOnlyList<GameObject> Objects => objects;
 
+        /// <summary>The objects of the loaded scene that are active, as they stand now.</summary>
+        public static List<GameObject> Active() => objects.Where(o => o.activeInHierarchy).ToList();
+
         internal static void Run(Object owner, IEnumerator it)
         {
             var r = new Routine { owner = owner, it = it };
@@ -129,11 +132,11 @@ namespace UnityEngine
 
         static void Each(string method, Func<MonoBehaviour, bool> when)
         {
-            foreach (var s in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<MonoBehaviour>()).ToList())
+            foreach (var s in Active().SelectMany(o => o.GetComponents<MonoBehaviour>()).ToList())
                 if (!s.destroyed && s.gameObject.activeInHierarchy && when(s)) Call(s, method);
         }
 
-        internal static T Find<T>() where T : Component => objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null);
+        internal static T Find<T>() where T : Component => Active().Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null);
 
         /// <summary>One frame of the given seconds, in Unity's order.</summary>
         public static void Frame(float seconds)
@@ -169,7 +172,7 @@ namespace UnityEngine
 
         static void Physics()
         {
-            var active = objects.Where(o => o.activeInHierarchy).ToList();
+            var active = Active();
             foreach (var rb in active.SelectMany(o => o.GetComponents<Rigidbody2D>()))
             {
                 var p = rb.transform.position;
