@@ -26,7 +26,7 @@ public class TimerScript : MonoBehaviour
 
          Timer = GetComponent<TextMeshProUGUI>();
 
-        Timer.text = ((double) (Mathf.Round(TimeLeft * 10 )) / 10).ToString("0.0");
+        Timer.text = (Mathf.Round(TimeLeft * 10 ) / 10).ToString("0.0");
     }
 
     public void SetTime(int Time){
@@ -45,7 +45,7 @@ public class TimerScript : MonoBehaviour
         if (TimeLeft >= 0){
             TimeLeft -= Time.deltaTime;
 
-            Timer.text = ((double) (Mathf.Round(TimeLeft * 10 )) / 10).ToString("0.0");
+            Timer.text = (Mathf.Round(TimeLeft * 10 ) / 10).ToString("0.0");
         }
 
         else{
