@@ -100,7 +100,7 @@ public static class Scenes
     {
         Common();
         var intro = Obj("Intro");
-        // MainSound, Ambient, Cofeee, PowerCut and TelephoneSound, in the order the script reads them.
+        // MainSound, Ambient, Coffee, PowerCut and TelephoneSound, in the order the script reads them.
         foreach (var clip in new[] { "Voice", "Ambient", "Coffee", "Power cut", "Phone ring" })
             intro.AddComponent<AudioSource>().clip = new AudioClip { name = clip };
         var pictures = Enumerable.Range(0, 6).Select(i => new Sprite { name = "Picture " + i }).ToArray();

@@ -8,7 +8,7 @@ public class IntroAnimationScript : MonoBehaviour
     AudioSource MainSound;
     [SerializeField] AudioClip[] Voices;
     AudioSource Ambient;
-    AudioSource Cofeee;
+    AudioSource Coffee;
     AudioSource PowerCut;
     AudioSource TelephoneSound;
     SpriteRenderer Picture;
@@ -21,7 +21,7 @@ public class IntroAnimationScript : MonoBehaviour
         // reordering them in the Inspector swaps these roles.
         MainSound = GetComponents<AudioSource>()[0];
         Ambient = GetComponents<AudioSource>()[1];
-        Cofeee = GetComponents<AudioSource>()[2];
+        Coffee = GetComponents<AudioSource>()[2];
         PowerCut = GetComponents<AudioSource>()[3];
         TelephoneSound = GetComponents<AudioSource>()[4];
         Picture = GetComponent<SpriteRenderer>();
@@ -35,7 +35,7 @@ public class IntroAnimationScript : MonoBehaviour
     /// </summary>
     IEnumerator Cutscene()
     {
-        Cofeee.Play();
+        Coffee.Play();
 
         yield return new WaitForSeconds(5f);
         Picture.sprite = Pictures[1];
